@@ -49,7 +49,7 @@ namespace Seminar2_VZOR_Praha
             pad.Position = new Vector2(100, 700);
             // Bricks are loaded here, before LoadContent runs, because LoadContent assigns a
             // texture only to bricks already in the list.
-            LoadDataFromXML(@"Content\LevelData.xml");
+            LoadDataFromXML(@"Content/LevelData.xml");
             ball.Position = new Vector2(400, 400);
             // PiOver4 / 2 is 22.5 degrees. Y is negated because screen Y grows downward, so the
             // ball starts moving up and to the right.

@@ -1,9 +1,15 @@
+using System;
+using System.IO;
+
 namespace Seminar2_VZOR_Praha
 {
     public static class Program
     {
         static void Main()
         {
+            // Content/LevelData.xml is read relative to the working directory, which is the
+            // folder of the game's files on the phone.
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             using (Game1 game = new Game1())
                 game.Run();
         }
