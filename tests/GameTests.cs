@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Xml.Linq;
+using Microsoft.Phone.Shell;
 using Microsoft.Xna.Framework;
 using Seminar2_VZOR_Praha;
 using Xunit;
@@ -197,6 +198,39 @@ namespace Seminar2_VZOR_Praha.Tests
         {
             Process.Start("xdotool", $"mousemove --sync {x} {y} mousedown 1").WaitForExit();
             game.TakeInEvents();
+        }
+
+        [Fact]
+        public void PadPositionSurvivesTombstoning()
+        {
+            TestGame game = TestGame.Started();
+            RotatedSprite pad = game.Field<RotatedSprite>("pad");
+            PhoneApplicationService.Current.State["pozice"] = new Vector2(250, 700);
+            Activate(false);
+            Assert.Equal(new Vector2(250, 700), pad.Position);
+            pad.Position = new Vector2(30, 700);
+            PhoneApplicationService.Current.Deactivate();
+            Assert.Equal(new Vector2(30, 700), PhoneApplicationService.Current.State["pozice"]);
+        }
+
+        [Fact]
+        public void PreservedInstanceKeepsItsPad()
+        {
+            TestGame game = TestGame.Started();
+            RotatedSprite pad = game.Field<RotatedSprite>("pad");
+            PhoneApplicationService.Current.State["pozice"] = new Vector2(250, 700);
+            Activate(true);
+            Assert.Equal(new Vector2(100, 700), pad.Position);
+        }
+
+        /// <summary>
+        /// Plays the phone bringing the game back, after a restart when the instance is not preserved.
+        /// </summary>
+        static void Activate(bool instancePreserved)
+        {
+            typeof(PhoneApplicationService).GetField("instancePreserved", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(PhoneApplicationService.Current, instancePreserved);
+            PhoneApplicationService.Current.Activate();
         }
     }
 }
