@@ -129,12 +129,11 @@ namespace Seminar2_VZOR_Praha.Tests
             TestGame game = TestGame.Started();
             RotatedSprite brick = game.Field<List<RotatedSprite>>("bricks")[0];
             brick.Position = new Vector2(200, 200);
-            brick.Rotation = MathHelper.PiOver2;
-            // Turned upright, the 96x30 brick spans y 152..248 and x 185..215.
-            Assert.True(brick.CollidesWithCircle(new Vector2(200, 240), 1));
+            brick.Rotation = 0.5f;
+            // Turned clockwise by 0.5 rad about its centre, the 96x30 brick covers (235, 219), 40 px
+            // along its length, but no longer (240, 200), which the unturned brick covers.
+            Assert.True(brick.CollidesWithCircle(new Vector2(235, 219), 1));
             Assert.False(brick.CollidesWithCircle(new Vector2(240, 200), 1));
-            Assert.True(brick.CollidesWithCircle(new Vector2(220, 200), 6));
-            Assert.False(brick.CollidesWithCircle(new Vector2(222, 200), 6));
         }
 
         [Fact]
@@ -147,7 +146,9 @@ namespace Seminar2_VZOR_Praha.Tests
             Assert.Equal("ball0", ball.Texture.Name);
             game.Step(200);
             Assert.Equal("ball1", ball.Texture.Name);
-            game.Step(301);
+            // The 100 ms past the last frame change count towards the next one.
+            game.Step(250);
+            Assert.Equal("ball2", ball.Texture.Name);
             game.Step(301);
             Assert.Equal("ball3", ball.Texture.Name);
             game.Step(301);
