@@ -201,27 +201,20 @@ namespace Seminar2_VZOR_Praha.Tests
             game.TakeInEvents();
         }
 
-        [Fact]
-        public void PadPositionSurvivesTombstoning()
+        [Theory]
+        [InlineData(false, 250)]
+        [InlineData(true, 100)]
+        public void PadPositionSurvivesTombstoning(bool instancePreserved, float padX)
         {
             TestGame game = TestGame.Started();
             RotatedSprite pad = game.Field<RotatedSprite>("pad");
             PhoneApplicationService.Current.State["pozice"] = new Vector2(250, 700);
-            Activate(false);
-            Assert.Equal(new Vector2(250, 700), pad.Position);
+            Activate(instancePreserved);
+            // Only a game ended while away takes the pad back from State; a preserved one keeps its own.
+            Assert.Equal(new Vector2(padX, 700), pad.Position);
             pad.Position = new Vector2(30, 700);
             PhoneApplicationService.Current.Deactivate();
             Assert.Equal(new Vector2(30, 700), PhoneApplicationService.Current.State["pozice"]);
-        }
-
-        [Fact]
-        public void PreservedInstanceKeepsItsPad()
-        {
-            TestGame game = TestGame.Started();
-            RotatedSprite pad = game.Field<RotatedSprite>("pad");
-            PhoneApplicationService.Current.State["pozice"] = new Vector2(250, 700);
-            Activate(true);
-            Assert.Equal(new Vector2(100, 700), pad.Position);
         }
 
         /// <summary>
