@@ -99,19 +99,19 @@ namespace Seminar2_VZOR_Praha
                 while (reader.Read())
                     if ((reader.NodeType == XmlNodeType.Element) && (reader.Name == "SpriteInfo"))
                     {
-                        RotatedSprite ph = new RotatedSprite();
+                        RotatedSprite brick = new RotatedSprite();
                         // A missing attribute gives null, which Convert.ToInt32 turns into 0.
-                        ph.Position.X = Convert.ToInt32(reader.GetAttribute("X"));
-                        ph.Position.Y = Convert.ToInt32(reader.GetAttribute("Y"));
+                        brick.Position.X = Convert.ToInt32(reader.GetAttribute("X"));
+                        brick.Position.Y = Convert.ToInt32(reader.GetAttribute("Y"));
                         // InvariantCulture makes a decimal point parse the same way on any phone
                         // locale.
-                        ph.Rotation = Convert.ToSingle(reader.GetAttribute("Rotation"),
+                        brick.Rotation = Convert.ToSingle(reader.GetAttribute("Rotation"),
                         CultureInfo.InvariantCulture);
-                        ph.Color = Color.Red;
+                        brick.Color = Color.Red;
                         // Rotation and the collision test are both taken about this anchor, which
                         // is measured from the texture's top-left.
-                        ph.AnchorPoint = new Vector2(48, 15);
-                        bricks.Add(ph);
+                        brick.AnchorPoint = new Vector2(48, 15);
+                        bricks.Add(brick);
                     }
         }
 
@@ -123,9 +123,9 @@ namespace Seminar2_VZOR_Praha
             spriteBatch = new SpriteBatch(GraphicsDevice);
             background = Content.Load<Texture2D>("back");
             pad.Texture = Content.Load<Texture2D>("pad");
-            foreach (RotatedSprite ro in bricks)
+            foreach (RotatedSprite brick in bricks)
             {
-                ro.Texture = Content.Load<Texture2D>("brick");
+                brick.Texture = Content.Load<Texture2D>("brick");
             }
             // This loads the frames "ball0" through "ball3".
             ball.LoadContent(Content, "ball", 4);
@@ -207,9 +207,9 @@ namespace Seminar2_VZOR_Praha
             spriteBatch.Begin();
             spriteBatch.Draw(background, Vector2.Zero, Color.White);
             pad.Draw(spriteBatch, gameTime);
-            foreach (RotatedSprite ro in bricks)
+            foreach (RotatedSprite brick in bricks)
             {
-                ro.Draw(spriteBatch, gameTime);
+                brick.Draw(spriteBatch, gameTime);
             }
             ball.Draw(spriteBatch, gameTime);
             spriteBatch.End();
