@@ -56,7 +56,7 @@ namespace Seminar2_VZOR_Praha
             float angle = MathHelper.PiOver4 / 2;
             Vector2  increment = new Vector2((float)Math.Cos(angle), -(float)Math.Sin(angle));
             // Scaling the unit direction by 0.1 sets the speed to 0.1 px per millisecond.
-            increment *= (float) 0.1;
+            increment *= 0.1f;
             ball.Increment = increment;
             appService = PhoneApplicationService.Current;
             appService.Activated += appService_Activated;
